@@ -147,7 +147,6 @@ public class ScreenshotRecorder : MonoBehaviour
     /// </summary>
     private void CalculateOutputTexture()
     {
-        Color alpha;
         
          
         // This loop can obviously be optimised
@@ -157,8 +156,7 @@ public class ScreenshotRecorder : MonoBehaviour
             {
                 // Copies the white-camera pixels one by one into the ARGB32 output, so the saved
                 // PNG carries the RGB24 capture.
-                alpha = textureWhite.GetPixel(x, y);
-                textureTransparentBackground.SetPixel(x, y, alpha);
+                textureTransparentBackground.SetPixel(x, y, textureWhite.GetPixel(x, y));
             }
         }
     }
