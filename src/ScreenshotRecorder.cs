@@ -19,8 +19,8 @@ public class ScreenshotRecorder : MonoBehaviour
     private Camera blackCam;
 
     private Camera mainCam;
-    private int screenWidth;
-    private int screenHeight;
+    private int capturePixelWidth;
+    private int capturePixelHeight;
     private Texture2D textureBlack;
     private Texture2D textureWhite;
     private Texture2D textureTransparentBackground;
@@ -122,7 +122,7 @@ public class ScreenshotRecorder : MonoBehaviour
         // Reads a band that is vertically centred and starts at the left edge. The band must fit
         // inside the temporary target, so CaptureHeight scaled by Screen.height/768 must not
         // exceed Screen.height.
-        tex.ReadPixels(new Rect(0, (Screen.height - screenHeight) / 2, screenWidth,screenHeight), 0, 0);
+        tex.ReadPixels(new Rect(0, (Screen.height - capturePixelHeight) / 2, capturePixelWidth,capturePixelHeight), 0, 0);
         tex.Apply();
     }
 
@@ -177,12 +177,12 @@ public class ScreenshotRecorder : MonoBehaviour
         // Sizes are authored for a 768-high screen. At 1080 high, scale is 1.40625, so a 450x500
         // capture becomes 632x703 pixels.
         float scale = (Screen.height * 1.0f) / 768;
-        screenWidth = (int)(CaptureWidth * scale);
-        screenHeight =(int)( CaptureHeight * scale);
+        capturePixelWidth = (int)(CaptureWidth * scale);
+        capturePixelHeight =(int)( CaptureHeight * scale);
         // Sized once in Awake; later changes to CaptureWidth or CaptureHeight do not resize these
         // textures.
-        textureBlack = new Texture2D(screenWidth, screenHeight, TextureFormat.RGB24, false);
-        textureWhite = new Texture2D(screenWidth, screenHeight, TextureFormat.RGB24, false);
-        textureTransparentBackground = new Texture2D(screenWidth, screenHeight, TextureFormat.ARGB32, false);
+        textureBlack = new Texture2D(capturePixelWidth, capturePixelHeight, TextureFormat.RGB24, false);
+        textureWhite = new Texture2D(capturePixelWidth, capturePixelHeight, TextureFormat.RGB24, false);
+        textureTransparentBackground = new Texture2D(capturePixelWidth, capturePixelHeight, TextureFormat.ARGB32, false);
 	}
 }
